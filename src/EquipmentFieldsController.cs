@@ -5,7 +5,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using EvviLin.Models;
+using TMapi.Models;
 
 namespace TelsaVex.Controllers
 {
@@ -14,7 +14,7 @@ namespace TelsaVex.Controllers
         //
         // GET: /EquipmentField/
 
-        EvreVia context = new EvreVia();
+        TMEntities context = new TMEntities();
 
         public ViewResult Index()
         {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="TelsaVex.MvcApplication" Language="C#" %>
