@@ -128,9 +128,10 @@ namespace TelsaVex.Controllers
         public ActionResult DeleteConfirmed(int id)
         {
             SPECTYPE spectype = context.SPECTYPEs.Single(x => x.SPECTYPEID == id);
+            int classId = spectype.EQUIPMENTFIELD.CLASSID;
             context.SPECTYPEs.Remove(spectype);
             context.SaveChanges();
-            return RedirectToAction("Index");
+            return RedirectToAction("Index", new { id = classId });
         }
 
         [HttpPost]
