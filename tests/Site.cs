@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -46,17 +49,41 @@ namespace TelsaVex.Tests
         {
             var response = await client.GetAsync(path);
             string body = await response.Content.ReadAsStringAsync();
-            Assert.True(response.IsSuccessStatusCode, path + ": " + body);
+            Assert.True(response.IsSuccessStatusCode, path + ": " + Regex.Match(body, "<!--\\s*(.*\\n.*)").Groups[1].Value);
             return body;
         }
 
         // Posts a form and follows its redirect; gives the page it lands on and that page's path.
-        public async Task<(string Path, string Body)> Post(string path, Dictionary<string, string> form)
+        public async Task<(string Path, string Body)> Post(string path, IEnumerable<KeyValuePair<string, string>> form)
         {
             var response = await client.PostAsync(path, new FormUrlEncodedContent(form));
             string body = await response.Content.ReadAsStringAsync();
-            Assert.True(response.IsSuccessStatusCode, path + ": " + body);
+            Assert.True(response.IsSuccessStatusCode, path + ": " + Regex.Match(body, "<!--\\s*(.*\\n.*)").Groups[1].Value);
             return (response.RequestMessage.RequestUri.PathAndQuery, body);
+        }
+
+        // What a browser posts from the page's form: each input but the tick boxes, and each drop-down's chosen option (or its first).
+        public static Dictionary<string, string> FormOf(string page)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input(?![^>]*checkbox)[^>]* name=\"([^\"]+)\"[^>]* value=\"([^\"]*)\""))
+                form.TryAdd(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (Match m in Regex.Matches(page, "<select[^>]* name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                var options = Regex.Matches(m.Groups[2].Value, "<option( selected=\"selected\")? value=\"([^\"]*)\"");
+                form[m.Groups[1].Value] = (options.FirstOrDefault(o => o.Groups[1].Success) ?? options.FirstOrDefault())?.Groups[2].Value ?? "";
+            }
+            return form;
+        }
+
+        public static KeyValuePair<string, string>[] Form(params string[] pairs) =>
+            Enumerable.Range(0, pairs.Length / 2).Select(i => KeyValuePair.Create(pairs[2 * i], pairs[2 * i + 1])).ToArray();
+
+        // A new class definition of the seeded type "Trailer"; gives its id.
+        public async Task<string> NewClass(string description)
+        {
+            await Post("/ClassDefinitions/Create", Form("CLASS", "C", "CLDESC", description, "TYPEID", "2"));
+            return Sql("TM", "SELECT MAX(CLASSID) FROM EQPCLA");
         }
     }
 
