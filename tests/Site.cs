@@ -24,7 +24,7 @@ namespace TelsaVex.Tests
         {
             if (Directory.Exists(root)) Directory.Delete(root, true);
             Run("cp", "-r", Path.Combine(Repo, "src"), root);
-            Directory.Delete(Path.Combine(root, "App_Data"), true);
+            if (Directory.Exists(Path.Combine(root, "App_Data"))) Directory.Delete(Path.Combine(root, "App_Data"), true);
             Run(Path.Combine(Repo, "host/site.sh"), "start", root, Port);
         }
 
