@@ -12,9 +12,11 @@ namespace TelsaVex.Controllers
 
         public USER GetCurrentEndUser()
         {
-            TMEntities db = new TMEntities();
-            string myName = User.Identity.Name;
-            return db.USERs.SingleOrDefault(i => i.USERNAME == myName);
+            using (TMEntities db = new TMEntities())
+            {
+                string myName = User.Identity.Name;
+                return db.USERs.SingleOrDefault(i => i.USERNAME == myName);
+            }
         }
     }
 

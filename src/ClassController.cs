@@ -23,9 +23,9 @@ namespace TelsaVex.Controllers
         //
         // GET: /Class/Details/5
 
-        public ActionResult Details(string id= null)
+        public ActionResult Details(int id = 0)
         {
-            EQPCLA eqpcla = db.EQPCLAS.SingleOrDefault(e => e.CLSTFG == id);
+            EQPCLA eqpcla = db.EQPCLAS.SingleOrDefault(e => e.CLASSID == id);
             if (eqpcla == null)
             {
                 return HttpNotFound();
@@ -89,9 +89,9 @@ namespace TelsaVex.Controllers
         //
         // GET: /Class/Delete/5
  
-        public ActionResult Delete(string id = null)
+        public ActionResult Delete(int id = 0)
         {
-            EQPCLA eqpcla = db.EQPCLAS.SingleOrDefault(e => e.CLSTFG == id);
+            EQPCLA eqpcla = db.EQPCLAS.SingleOrDefault(e => e.CLASSID == id);
             if (eqpcla == null)
             {
                 return HttpNotFound();
@@ -103,9 +103,9 @@ namespace TelsaVex.Controllers
         // POST: /Class/Delete/5
 
         [HttpPost, ActionName("Delete")]
-        public ActionResult DeleteConfirmed(string id)
+        public ActionResult DeleteConfirmed(int id)
         {
-            EQPCLA eqpcla = db.EQPCLAS.Single(e => e.CLSTFG == id );
+            EQPCLA eqpcla = db.EQPCLAS.Single(e => e.CLASSID == id);
             db.EQPCLAS.Remove(eqpcla);
             db.SaveChanges();
             return RedirectToAction("Index");

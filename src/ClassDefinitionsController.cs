@@ -100,5 +100,14 @@ namespace TelsaVex.Controllers
             context.SaveChanges();
             return RedirectToAction("/");
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                context.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

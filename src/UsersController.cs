@@ -68,6 +68,7 @@ namespace TelsaVex.Controllers
                 };
                 tme.USERs.Add(u);
                 tme.SaveChanges();
+                tme.Dispose();
                 return RedirectToAction("Edit", new { id = cuser.USERID });
             }
 
@@ -98,6 +99,10 @@ namespace TelsaVex.Controllers
             if (ModelState.IsValid)
             {
                 var cuser = context.USERs.SingleOrDefault(i => i.USERID == user.UserId);
+                if (cuser == null)
+                {
+                    return HttpNotFound();
+                }
                 cuser.USERNAME = user.UserName;
                 cuser.FIRSTNAME = user.FirstName;
                 cuser.LASTNAME = user.LastName;
@@ -118,6 +123,7 @@ namespace TelsaVex.Controllers
                     u.ROLEID = user.RoleId;
                 }
                 tme.SaveChanges();
+                tme.Dispose();
                 return RedirectToAction("Index");
             }
 
@@ -161,7 +167,10 @@ namespace TelsaVex.Controllers
             {
                 //Delete BusinessUnit
                 BUSINESS_USER bu = context.BUSINESS_USERs.SingleOrDefault(i => (i.USERID == UserId) && (i.BUSINESSID == BusinessId));
-                context.BUSINESS_USERs.Remove(bu);
+                if (bu != null)
+                {
+                    context.BUSINESS_USERs.Remove(bu);
+                }
             }
             else
             {

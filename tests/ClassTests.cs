@@ -51,22 +51,25 @@ namespace TelsaVex.Tests
         }
 
         [Fact]
-        public async Task ClassScreensCreateShowEditAndDeleteByCode()
+        public async Task ClassScreensShowAndDeleteByKeyWhenClassesShareAFlagAndEditByCode()
         {
             var form = Site.FormOf(await site.Get("/Class/Create"));
             foreach (var column in new[] { "TYPEID", "CLTYPE", "CLDSTP", "CLTSTP", "CLCRTD", "CLCRTT" }) form[column] = "1";
             form["CLASS"] = "K9"; form["CLSTFG"] = "K9FLAG"; form["CLDESC"] = "By code";
             Assert.Equal("/Class", (await site.Post("/Class/Create", form)).Path);
-            Assert.Contains("By code", await site.Get("/Class/Details/K9FLAG"));
+            form["CLASS"] = "K8"; form["CLDESC"] = "Same flag";
+            await site.Post("/Class/Create", form);
+            string id = site.Sql("TM", "SELECT CLASSID FROM EQPCLA WHERE CLASS = 'K9'");
+            Assert.Contains("By code", await site.Get("/Class/Details/" + id));
 
             form = Site.FormOf(await site.Get("/Class/Edit/K9?type=1"));
             form["CLDESC"] = "Renamed";
             await site.Post("/Class/Edit/K9?type=1", form);
-            Assert.Equal("Renamed", site.Sql("TM", "SELECT CLDESC FROM EQPCLA WHERE CLSTFG = 'K9FLAG'"));
+            Assert.Equal("Renamed", site.Sql("TM", "SELECT CLDESC FROM EQPCLA WHERE CLASS = 'K9'"));
 
-            Assert.Contains("Renamed", await site.Get("/Class/Delete/K9FLAG"));
-            await site.Post("/Class/Delete/K9FLAG", Site.Form());
-            Assert.Equal("0", site.Sql("TM", "SELECT COUNT(*) FROM EQPCLA WHERE CLSTFG = 'K9FLAG'"));
+            Assert.Contains("Renamed", await site.Get("/Class/Delete/" + id));
+            await site.Post("/Class/Delete/" + id, Site.Form());
+            Assert.Equal("K8", site.Sql("TM", "SELECT CLASS FROM EQPCLA WHERE CLSTFG = 'K9FLAG'"));
         }
     }
 }
