@@ -26,8 +26,8 @@ namespace TelsaVex.Controllers
 
         public ViewResult Details(int id)
         {
-            TMapi.Models.Central.BUSINESS db = context.BUSINESSes.Single(x => x.BUSINESSID == id);
-            return View(db);
+            TMapi.Models.Central.BUSINESS business = context.BUSINESSes.Single(x => x.BUSINESSID == id);
+            return View(business);
         }
 
         //
@@ -61,8 +61,8 @@ namespace TelsaVex.Controllers
 
         public ActionResult Edit(int id)
         {
-            TMapi.Models.Central.BUSINESS db = context.BUSINESSes.Single(x => x.BUSINESSID == id);
-            return View(db);
+            TMapi.Models.Central.BUSINESS business = context.BUSINESSes.Single(x => x.BUSINESSID == id);
+            return View(business);
         }
 
         //
@@ -86,8 +86,8 @@ namespace TelsaVex.Controllers
  
         public ActionResult Delete(int id)
         {
-            TMapi.Models.Central.BUSINESS db = context.BUSINESSes.Single(x => x.BUSINESSID == id);
-            return View(db);
+            TMapi.Models.Central.BUSINESS business = context.BUSINESSes.Single(x => x.BUSINESSID == id);
+            return View(business);
         }
 
         //
@@ -96,8 +96,8 @@ namespace TelsaVex.Controllers
         [HttpPost, ActionName("Delete")]
         public ActionResult DeleteConfirmed(int id)
         {            
-            TMapi.Models.Central.BUSINESS db = context.BUSINESSes.Single(x => x.BUSINESSID == id);
-            context.BUSINESSes.Remove(db);
+            TMapi.Models.Central.BUSINESS business = context.BUSINESSes.Single(x => x.BUSINESSID == id);
+            context.BUSINESSes.Remove(business);
             context.SaveChanges();
             return RedirectToAction("Index");
         }

@@ -27,8 +27,8 @@ namespace TelsaVex.Controllers
 
         public ViewResult Details(int id)
         {
-            BUSINESS_USER db = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
-            return View(db);
+            BUSINESS_USER business_user = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
+            return View(business_user);
         }
 
         //
@@ -64,10 +64,10 @@ namespace TelsaVex.Controllers
  
         public ActionResult Edit(int id)
         {
-             BUSINESS_USER db = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
+             BUSINESS_USER business_user = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
              ViewBag.PossibleBUSINESSes = context.BUSINESSes;
              ViewBag.PossibleUSERs = context.USERs;
-             return View(db);
+             return View(business_user);
         }
 
         //
@@ -93,8 +93,8 @@ namespace TelsaVex.Controllers
  
         public ActionResult Delete(int id)
         {
-            BUSINESS_USER db = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
-            return View(db);
+            BUSINESS_USER business_user = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
+            return View(business_user);
         }
 
         //
@@ -103,8 +103,8 @@ namespace TelsaVex.Controllers
         [HttpPost, ActionName("Delete")]
         public ActionResult DeleteConfirmed(int id)
         {            
-            BUSINESS_USER db = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
-            context.BUSINESS_USERs.Remove(db);
+            BUSINESS_USER business_user = context.BUSINESS_USERs.Single(x => x.BUSINESSUSERID == id);
+            context.BUSINESS_USERs.Remove(business_user);
             context.SaveChanges();
             return RedirectToAction("Index");
         }
