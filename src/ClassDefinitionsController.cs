@@ -70,19 +70,19 @@ namespace TelsaVex.Controllers
         }
 
         [HttpPost]
-        public ActionResult Edit(EQPCLA typeDefinition)
+        public ActionResult Edit(EQPCLA classDefinition)
         {
             if (ModelState.IsValid)
             {
-                context.EQPCLAS.Attach(typeDefinition);
-                context.Entry(typeDefinition).State = EntityState.Modified;
+                context.EQPCLAS.Attach(classDefinition);
+                context.Entry(classDefinition).State = EntityState.Modified;
 
                 context.SaveChanges();
 
                 return RedirectToAction("/");
             }
             ViewBag.PossibleTypes = context.EQPTYPEs.OrderBy(i => i.TYDESC);
-            return View(typeDefinition);
+            return View(classDefinition);
         }
 
         public ActionResult Delete(int id)
