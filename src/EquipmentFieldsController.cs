@@ -294,19 +294,19 @@ namespace TelsaVex.Controllers
         [HttpPost]
         public EmptyResult SaveFieldSort(List<int> ids)
         {
-            int CheckValue;
+            int position;
             EQUIPMENTFIELD equipfield;
 
-            for (CheckValue = 0; CheckValue < (ids.Count); CheckValue++)
+            for (position = 0; position < (ids.Count); position++)
             {
-                int id = ids[CheckValue];
+                int id = ids[position];
                 equipfield = context.EQUIPMENTFIELDs.SingleOrDefault(x => x.EQUIPMENTFIELDID == id);
 
                 // Only changed values are assigned, so unchanged fields are not marked modified,
                 // and all changes go to the database in one SaveChanges.
-                if (equipfield.ORDERBY != CheckValue)
+                if (equipfield.ORDERBY != position)
                 {
-                    equipfield.ORDERBY = CheckValue;
+                    equipfield.ORDERBY = position;
                 }
             }
             
