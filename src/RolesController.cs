@@ -53,8 +53,7 @@ namespace TelsaVex.Controllers
                         }
                         else if (!form[i].Contains("true") && pr != null)
                         {
-                            PERMISSION_ROLE dblprole = context.PERMISSION_ROLE.SingleOrDefault(x => x.ROLEID == role.ROLEID && x.PERMISSIONID == permissionId);
-                            context.PERMISSION_ROLE.Remove(dblprole);
+                            context.PERMISSION_ROLE.Remove(pr);
                         }
                     }
 
@@ -71,8 +70,7 @@ namespace TelsaVex.Controllers
                         }
                         else if (!form[i].Contains("true") && rq != null)
                         {
-                            ROLE_QUEUE dblprole = context.ROLE_QUEUE.SingleOrDefault(x => x.ROLEID == role.ROLEID && x.QUEUEID == queueId);
-                            context.ROLE_QUEUE.Remove(dblprole);
+                            context.ROLE_QUEUE.Remove(rq);
                         }
                         else
                         {
@@ -127,8 +125,7 @@ namespace TelsaVex.Controllers
                         }
                         else if (!form[i].Contains("true") && pr != null)
                         {
-                            PERMISSION_ROLE dblprole = context.PERMISSION_ROLE.SingleOrDefault(x => x.ROLEID == role.ROLEID && x.PERMISSIONID == permissionId);
-                            context.PERMISSION_ROLE.Remove(dblprole);
+                            context.PERMISSION_ROLE.Remove(pr);
                         }
                     }
 
@@ -145,8 +142,7 @@ namespace TelsaVex.Controllers
                         }
                         else if (!form[i].Contains("true") && rq != null)
                         {
-                            ROLE_QUEUE dblprole = context.ROLE_QUEUE.SingleOrDefault(x => x.ROLEID == role.ROLEID && x.QUEUEID == queueId);
-                            context.ROLE_QUEUE.Remove(dblprole);
+                            context.ROLE_QUEUE.Remove(rq);
                         }
                         else
                         {
